@@ -29,14 +29,14 @@ public class PlayerInputHandler : MonoBehaviour
         PlayerInput input = GetComponent<PlayerInput>();
         PlayerMovement[] playerMovements = FindObjectsOfType<PlayerMovement>();
         if (playerMovements.Length != 0) {
-            // The first binding uses playerIndex and stores it on the movement. Later lookups use
-            // that stored index as the array position.
+            // The first binding uses playerIndex and stores it on the movement. Later lookups pick
+            // the movement that holds that index, which changes car when Switch rotates indices.
             if (index == -1) {
                 movement = playerMovements[input.playerIndex];
                 movement.PlayerIndex = input.playerIndex;
             }
             else {
-                movement = playerMovements[index];
+                movement = System.Array.Find(playerMovements, m => m.PlayerIndex == index);
             }
             index = movement.PlayerIndex;
         }

@@ -188,9 +188,7 @@ public class RaceManager : MonoBehaviour
     //Switch the colors and controls visually.
     void Switch()
     {
-        // Elapsed.Seconds is only the seconds part (0–59), so a switchTime of 60 or more never
-        // fires.
-        if (switchTimer.Elapsed.Seconds > switchTime)
+        if (switchTimer.Elapsed.TotalSeconds > switchTime)
         {
             audioManager.Play("Switch", true);
             // Reset stops the stopwatch; it is restarted at the end of this block.
@@ -227,9 +225,8 @@ public class RaceManager : MonoBehaviour
         // Triggers are ordered by name, so their names set the order around the track.
         Array.Sort(trackTriggersArray, comparer);
         
-        // The first trigger is added at both ends and also by the loop. With triggers A,B,C the
-        // list is A,A,B,C,A.
-        trackTriggers.AddFirst(trackTriggersArray[0]);
+        // The first trigger is added again at the end to close the loop. With triggers A,B,C the
+        // list is A,B,C,A.
         for (int i = 0; i < trackTriggersArray.Length; ++i)
         {
             trackTriggers.AddLast(trackTriggersArray[i]);
@@ -297,9 +294,8 @@ public class RaceManager : MonoBehaviour
     //Compare most passed triggers and then distance to next trigger if tie.
     private void ComputeRanks()
     {
-        // This is the same array as players, so the sort reorders players too. The index-based
-        // colour code depends on that order.
-        playersRanked = players;
+        // Ranks a copy, so players keeps the order that the particles and HUDs are indexed by.
+        Array.Copy(players, playersRanked, players.Length);
         Array.Sort(playersRanked, delegate (GameObject x, GameObject y) {
         // Most triggers passed sorts first.
         return y.GetComponent<TrackForce>().PassedTrackTriggers.CompareTo(x.GetComponent<TrackForce>().PassedTrackTriggers); });
@@ -317,8 +313,8 @@ public class RaceManager : MonoBehaviour
                 GameObject[] temp = new GameObject[tieSize];
                 Array.Copy(playersRanked, Array.IndexOf(playersRanked, playersRanked[counter]), temp, 0, tieSize);
                 Array.Sort(temp, delegate (GameObject x, GameObject y) {
-                // Within a tie, a larger distance to the next trigger ranks higher.
-                return y.GetComponent<TrackForce>().GetDistance().CompareTo(x.GetComponent<TrackForce>().GetDistance()); });
+                // Within a tie, the car nearer to its next trigger ranks higher.
+                return x.GetComponent<TrackForce>().GetDistance().CompareTo(y.GetComponent<TrackForce>().GetDistance()); });
                 Array.Copy(temp, 0, playersRanked, counter, tieSize);
                 counter += tieSize;
             }

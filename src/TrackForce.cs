@@ -67,8 +67,7 @@ public class TrackForce : MonoBehaviour
             nextNode = currNode.Next;
         }
 
-        // This is the gap between the two triggers and does not change as the car moves, so
-        // GetDistance stays fixed until the next checkpoint.
+        // The segment direction steers; the next trigger's position is what GetDistance measures to.
         currDirection = nextNode.Value.transform.position - currTrigger.transform.position;
         currTarget = nextNode.Value.transform.position;
         ++trackTriggersPassed;
@@ -104,7 +103,7 @@ public class TrackForce : MonoBehaviour
 
     public float GetDistance()
     {
-        return Vector3.Magnitude(currDirection);
+        return Vector3.Magnitude(currTarget - transform.position);
     }
 
     public void ResetRotationOffset()
