@@ -135,9 +135,10 @@ public static class Game
         Child("Wall", null, "Track", 2.5f).transform.position = OnTrack(112.5f);
     }
 
-    private static GameObject Car(string name, Vector4 colour) => Engine.Prefab(() =>
+    public static GameObject Car(string name, Vector4 colour) => Engine.Prefab(() =>
     {
         var car = Child(name, null, "Player", 1f);
+        car.AddComponent<Rigidbody>();
         var movement = car.AddComponent<PlayerMovement>();
         car.AddComponent<Racer>();
         car.AddComponent<TrackForce>();

@@ -159,7 +159,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Length; j++)
                 {
                     Collider a = colliders[i], b = colliders[j];
-                    if (Root(a.transform) == Root(b.transform)) continue;
+                    // Colliders of one body, or two static ones, give no events.
+                    if (a.GetComponentInParent<Rigidbody>() == b.GetComponentInParent<Rigidbody>()) continue;
                     if (Vector3.Magnitude(a.transform.position - b.transform.position) >= a.radius + b.radius)
                     {
                         touching.Remove((a, b));
@@ -178,8 +179,6 @@ namespace UnityEngine
                     }
                 }
         }
-
-        private static Transform Root(Transform t) => t.parent is null ? t : Root(t.parent);
 
         private static void Send(GameObject target, string message, object argument)
         {
