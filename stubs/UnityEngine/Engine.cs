@@ -182,7 +182,7 @@ namespace UnityEngine
 
         private static void Send(GameObject target, string message, object argument)
         {
-            foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>().ToList()) Send(b, message, argument);
+            foreach (MonoBehaviour b in target.components.OfType<MonoBehaviour>()) Send(b, message, argument);
         }
 
         // Calls a script's message method by name, public or private; an exception is logged and the frame goes on.

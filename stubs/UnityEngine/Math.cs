@@ -46,7 +46,6 @@ namespace UnityEngine
     {
         internal float yaw;
 
-        public static Quaternion identity => default;
         public static Quaternion Euler(float x, float y, float z) => new Quaternion { yaw = y };
 
         public static Vector3 operator *(Quaternion q, Vector3 v)
