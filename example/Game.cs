@@ -15,7 +15,6 @@ public static class Game
     public const int Checkpoints = 8;
 
     // Serialized on the race scene's RaceManager.
-    public static int Rounds = 1;
     public static float LastBoostTime = 4f;
     public static float SwitchTime = 5f;
 
@@ -123,7 +122,7 @@ public static class Game
         Set(new GameObject("LevelInitializer").AddComponent<LevelInitializer>(), "PlayerSpawns", Array.ConvertAll(
             new[] { -1.5f, 1.5f, -4.5f, 4.5f }, x => { var s = Child("Spawn", null); s.transform.position = new Vector3(x, 0f, -4f); return s.transform; }));
         var race = new GameObject("RaceManager").AddComponent<RaceManager>();
-        Set(race, "rounds", Rounds);
+        Set(race, "rounds", 1);
         Set(race, "lastBoostTime", LastBoostTime);
         Set(race, "switchTime", SwitchTime);
         Set(race, "huds1Player", Huds[..1]);
