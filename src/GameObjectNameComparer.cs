@@ -5,7 +5,7 @@ using UnityEngine;
 public class GameObjectNameComparer : IComparer<GameObject>{
     /// <summary>
     /// Sorts in descending order of the number in parentheses. For example, "Car (3)" comes before
-    /// "Car (1)".
+    /// "Car (1)". A name without a number, such as "Car", counts as 0.
     /// </summary>
     public int Compare(GameObject objectX, GameObject objectY){
         int valX = GetId(objectX);
@@ -16,6 +16,6 @@ public class GameObjectNameComparer : IComparer<GameObject>{
     private int GetId(GameObject obj) {
             int start = obj.name.IndexOf('(') + 1;
             int end = obj.name.IndexOf(')');
-            return int.Parse(obj.name.Substring(start, end - start));
+            return end < start ? 0 : int.Parse(obj.name.Substring(start, end - start));
         }
 }

@@ -10,9 +10,10 @@ public class PlayerConfigManager : MonoBehaviour
     private List<PlayerConfiguration> playerConfigs;
 
     private void Awake() {
-        // A second instance leaves Instance pointing at the first and has no config list.
+        // A second instance destroys itself, so the first one and its config list stay in charge.
         if(Instance != null) {
             Debug.Log("[Singleton] Trying to instantiate a seccond instance of a singleton class.");
+            Destroy(gameObject);
             return;
         }
         else {

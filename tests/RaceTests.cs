@@ -45,9 +45,9 @@ public class RaceTests
     [Fact]
     public void TrackTriggersRunInDescendingNumberOrderAndCloseTheLoopOnce()
     {
-        var named = new[] { "TrackTrigger (2)", "TrackTrigger (10)", "TrackTrigger (9)" }.Select(n => new GameObject(n)).ToArray();
+        var named = new[] { "TrackTrigger (2)", "TrackTrigger", "TrackTrigger (10)", "TrackTrigger (9)" }.Select(n => new GameObject(n)).ToArray();
         Array.Sort(named, new GameObjectNameComparer());
-        Assert.Equal(new[] { "TrackTrigger (10)", "TrackTrigger (9)", "TrackTrigger (2)" }, named.Select(g => g.name));
+        Assert.Equal(new[] { "TrackTrigger (10)", "TrackTrigger (9)", "TrackTrigger (2)", "TrackTrigger" }, named.Select(g => g.name));
 
         Play.Race(1);
         Assert.Equal(new[] { 8, 7, 6, 5, 4, 3, 2, 1, 8 }.Select(n => $"TrackTrigger ({n})"), RaceManager.Instance.GetTrackTriggers().Select(t => t.name));

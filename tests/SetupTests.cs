@@ -18,6 +18,9 @@ public class SetupTests
         Assert.True(pad);
         Assert.Same(pad, PlayerConfigManager.Instance.GetPlayerConfigs()[0].Input);
         Assert.Null(Play.Join(2).uiInputModule);
+        Play.Go(5);
+        Play.Frames(1);
+        Assert.Single(UnityEngine.Object.FindObjectsOfType<PlayerConfigManager>());
     }
 
     [Fact]
