@@ -196,12 +196,12 @@ public class RaceManager : MonoBehaviour
             
             // Rotates every control index by one, wrapping to 0; with three players, indices 0,1,2
             // become 1,2,0.
-            foreach (GameObject pMoveme in players)
+            foreach (GameObject player in players)
             {
-                pMoveme.GetComponent<PlayerMovement>().PlayerIndex = pMoveme.GetComponent<PlayerMovement>().PlayerIndex+1;
-                if (pMoveme.GetComponent<PlayerMovement>().PlayerIndex >= players.Length)
+                player.GetComponent<PlayerMovement>().PlayerIndex = player.GetComponent<PlayerMovement>().PlayerIndex+1;
+                if (player.GetComponent<PlayerMovement>().PlayerIndex >= players.Length)
                 {
-                    pMoveme.GetComponent<PlayerMovement>().PlayerIndex = 0;
+                    player.GetComponent<PlayerMovement>().PlayerIndex = 0;
                 }
             }
 
