@@ -17,10 +17,10 @@ public class Ranks : MonoBehaviour
 
     void GetRanks()
     {
-        ranksArray = RaceManager.Instance.GetComponent<RaceManager>().GetRankings();
+        ranksArray = RaceManager.Instance.GetRankings();
         // Stops RaceManager's Update before the object is actually destroyed at the end of the
         // frame.
-        RaceManager.Instance.GetComponent<RaceManager>().MarkedForDelete = true;
+        RaceManager.Instance.MarkedForDelete = true;
         Destroy(RaceManager.Instance.gameObject);
     }
 
